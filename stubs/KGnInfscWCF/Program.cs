@@ -39,7 +39,7 @@ namespace KGnInfscWCF
             return filas;
         }
 
-        private void Agregar(string ProviderName, string fila)
+        private int Agregar(string ProviderName, string fila)
         {
             ValidarSesion();
             lock (proveedores)
@@ -49,6 +49,7 @@ namespace KGnInfscWCF
                     proveedores[ProviderName] = new List<string>();
                 }
                 proveedores[ProviderName].Add(fila);
+                return proveedores[ProviderName].Count;
             }
         }
 
@@ -116,11 +117,7 @@ namespace KGnInfscWCF
 
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
         {
-            Agregar(ProviderName, CommandText);
-            lock (proveedores)
-            {
-                Params = proveedores[ProviderName].Count;
-            }
+            Params = Agregar(ProviderName, CommandText);
         }
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
