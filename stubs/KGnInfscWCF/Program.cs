@@ -29,6 +29,11 @@ namespace KGnInfscWCF
             }
         }
 
+        private static string Primero(object[] pDataIN)
+        {
+            return pDataIN != null && pDataIN.Length > 0 ? Convert.ToString(pDataIN[0]) : "";
+        }
+
         private static List<string> Filas(string ProviderName)
         {
             List<string> filas;
@@ -122,7 +127,7 @@ namespace KGnInfscWCF
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            string usuarioLogin = pDataIN != null && pDataIN.Length > 0 ? Convert.ToString(pDataIN[0]) : "";
+            string usuarioLogin = Primero(pDataIN);
             if (usuarioLogin == "")
             {
                 pDataOUT = new object[0];
@@ -177,7 +182,7 @@ namespace KGnInfscWCF
         public void AsignaEmpresa(object[] pDataIN)
         {
             ValidarSesion();
-            string empresaAsignada = pDataIN != null && pDataIN.Length > 0 ? Convert.ToString(pDataIN[0]) : "";
+            string empresaAsignada = Primero(pDataIN);
             if (empresaAsignada == "")
             {
                 throw new FaultException("Empresa no válida");
@@ -188,7 +193,7 @@ namespace KGnInfscWCF
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             ValidarSesion();
-            string sentencia = pDataIN != null && pDataIN.Length > 0 ? Convert.ToString(pDataIN[0]) : "";
+            string sentencia = Primero(pDataIN);
             if (sentencia == "")
             {
                 pDataOUT = new object[0];
