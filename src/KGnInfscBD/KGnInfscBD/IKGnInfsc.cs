@@ -7,7 +7,7 @@ namespace KGnInfscBD
     [ComVisible(true)]
     public interface IKGnInfsc
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string puerto);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
 
         int Generic(object pDataIN, out object pDataOUT);

@@ -18,8 +18,8 @@ namespace KGnInfscBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -273,7 +273,7 @@ namespace KGnInfscBD
         
         private void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_servidor, g_puerto);
             
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
@@ -282,11 +282,11 @@ namespace KGnInfscBD
         }
       
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<IKGnInfscWCF> interFactory = new ServiceWrapper<IKGnInfscWCF>(valueA, valueB);
+            g_servidor = servidor;
+            g_puerto = puerto;
+            ServiceWrapper<IKGnInfscWCF> interFactory = new ServiceWrapper<IKGnInfscWCF>(servidor, puerto);
             com = interFactory.Channel;
         }
 
