@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KGnInfscBD.ServiceReference;
 using KactusDiscovery;
-using System.ServiceModel.Description;
 
 namespace KGnInfscBD
 {
@@ -243,9 +242,8 @@ namespace KGnInfscBD
             try
             {
                 g_data_in = p_data_in;
-                object[] pPara = (object[])p_data_in;
                 object[] pDataOUT;
-                int retorno = com.ProgramLogin(pPara, out pDataOUT, out p_txtError);
+                int retorno = com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
                 return retorno;
             }
@@ -286,8 +284,7 @@ namespace KGnInfscBD
         {
             g_servidor = servidor;
             g_puerto = puerto;
-            ServiceWrapper<IKGnInfscWCF> interFactory = new ServiceWrapper<IKGnInfscWCF>(servidor, puerto);
-            com = interFactory.Channel;
+            com = new ServiceWrapper<IKGnInfscWCF>(servidor, puerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -385,9 +382,8 @@ namespace KGnInfscBD
         {
             try
             {
-                object[] arrPrograma = (object[])pArrPrograma;
                 object[] _pDataOUT;
-                com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out _pDataOUT);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out _pDataOUT);
                 pDataOUT = _pDataOUT;                            
             }
             catch (FaultException e)
@@ -412,9 +408,7 @@ namespace KGnInfscBD
         {
             try
             {
-                object[] varpDataIN = (object[])pDataIN; 
-                int retorno = com.GenerarRMT(varpDataIN);
-                return retorno;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -438,8 +432,7 @@ namespace KGnInfscBD
         {
             try
             {
-                object[] varpDataIN = (object[])pDataIN;
-                com.AsignaEmpresa(varpDataIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -463,9 +456,8 @@ namespace KGnInfscBD
         {
             try
             {
-                object[] varpDataIN = (object[])(pDataIN); 
                 object[] _pDataOUT;
-                int retorno = com.EjecutarSQL(varpDataIN, out _pDataOUT, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out _pDataOUT, out pStError);
                 pDataOUT = _pDataOUT;
                 return retorno;
             }
@@ -476,18 +468,16 @@ namespace KGnInfscBD
             catch (CommunicationException e)
             {
                 this.InicializaServer();
-                object[] varpDataIN = (object[])(pDataIN); 
                 object[] _pDataOUT;
-                int retorno = com.EjecutarSQL(varpDataIN, out _pDataOUT, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out _pDataOUT, out pStError);
                 pDataOUT = _pDataOUT;
                 return retorno;
             }
             catch (TimeoutException ex)
             {
                 this.InicializaServer();
-                object[] varpDataIN = (object[])(pDataIN); 
                 object[] _pDataOUT;
-                int retorno = com.EjecutarSQL(varpDataIN, out _pDataOUT, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out _pDataOUT, out pStError);
                 pDataOUT = _pDataOUT;
                 return retorno;
             }
